@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ISFS.Client.DSM.Business.Contracts.Entities;
@@ -103,6 +104,22 @@ namespace ServiceAssignmentUpdater.Tests
             Assert.Null(vm.SelectedAssignmentTempAssignmentXml);
             Assert.Null(vm.SelectedAssignmentTempCsaXml);
             Assert.False(vm.CanModifySelectedItem);
+        }
+
+        [Fact]
+        public void TempXmlChangesAreRaisedOnSelectingAndOnSaving()
+        {
+            var vm = new ServiceDocumentsViewModel();
+            var expected = new HashSet<string> { nameof(vm.SelectedAssignmentTempAssignmentXml), nameof(vm.SelectedAssignmentTempCsaXml) };
+            var raised = new HashSet<string>();
+            vm.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
+
+            vm.SelectedAssignment = vm.Assignments[0];
+            Assert.Subset(raised, expected);
+
+            raised.Clear();
+            vm.UpdateAssignmentXmlCommand.Execute(null);
+            Assert.Subset(raised, expected);
         }
 
         [Fact]

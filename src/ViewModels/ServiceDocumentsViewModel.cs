@@ -47,8 +47,8 @@ namespace ServiceAssignmentUpdater.ViewModels
 
                 if (_selectedAssignment != null)
                 {
-                    // The temp XML fields are only set here and are not raised as changed, so the
-                    // bound views pick them up only when the selection changes.
+                    // The temp XML fields follow the selection; their setters raise the change for
+                    // the bound views.
                     SelectedAssignmentTempAssignmentXml = ToXml(_selectedAssignment.Assignment.AssignmentXml);
                     SelectedAssignmentTempCsaXml = ToXml(_selectedAssignment.Assignment.CSAXml);
                     CanModifySelectedItem = true;
@@ -121,7 +121,12 @@ namespace ServiceAssignmentUpdater.ViewModels
         public string SelectedAssignmentTempAssignmentXml
         {
             get { return _selectedAssignmentTempAssignmentXml; }
-            set { _selectedAssignmentTempAssignmentXml = value; }
+            set
+            {
+                _selectedAssignmentTempAssignmentXml = value;
+
+                RaisePropertyChanged(() => SelectedAssignmentTempAssignmentXml);
+            }
         }
 
         /// <summary>
@@ -132,7 +137,12 @@ namespace ServiceAssignmentUpdater.ViewModels
         public string SelectedAssignmentTempCsaXml
         {
             get { return _selectedAssignmentTempCsaXml; }
-            set { _selectedAssignmentTempCsaXml = value; }
+            set
+            {
+                _selectedAssignmentTempCsaXml = value;
+
+                RaisePropertyChanged(() => SelectedAssignmentTempCsaXml);
+            }
         }
 
         /// <summary>
