@@ -16,7 +16,7 @@ namespace ServiceAssignmentUpdater.Tests
     /// </summary>
     public class ServiceDocumentsViewModelTests : IDisposable
     {
-        private static readonly string NL = Environment.NewLine;
+        private static readonly string _newLine = Environment.NewLine;
 
         private readonly string _store = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
 
@@ -92,8 +92,8 @@ namespace ServiceAssignmentUpdater.Tests
             var vm = new ServiceDocumentsViewModel();
 
             vm.SelectedAssignment = vm.Assignments[0];
-            Assert.Equal("<a>" + NL + "  <b>1</b>" + NL + "</a>", vm.SelectedAssignmentTempAssignmentXml);
-            Assert.Equal("<c>" + NL + "  <d />" + NL + "</c>", vm.SelectedAssignmentTempCsaXml);
+            Assert.Equal("<a>" + _newLine + "  <b>1</b>" + _newLine + "</a>", vm.SelectedAssignmentTempAssignmentXml);
+            Assert.Equal("<c>" + _newLine + "  <d />" + _newLine + "</c>", vm.SelectedAssignmentTempCsaXml);
             Assert.True(vm.CanModifySelectedItem);
 
             vm.SelectedAssignment = vm.Assignments[1];
