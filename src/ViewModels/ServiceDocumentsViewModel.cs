@@ -302,9 +302,7 @@ namespace ServiceAssignmentUpdater.ViewModels
 
                 var sr = new System.IO.StreamReader(ms);
 
-                var formattedXml = sr.ReadToEnd();
-
-                retVal = formattedXml;
+                retVal = sr.ReadToEnd();
             }
             catch (XmlException)
             {
